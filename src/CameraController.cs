@@ -316,11 +316,12 @@ public class CameraController : MonoBehaviour {
         Debug.Log("OnRemoteFlip dir=" + dir + ",mState=" + mState + "  flipSpeed:" + flipSpeed);
         switch (mState) {
             case State.SOLAR:
+                mLastFlipValue = 0;
                 switch (dir) {
                     case 1:
-						// Each flip animates from 0 to the target over 0.5 s, but every update
-						// rotates by the current tweened value rather than by a delta, so the
-						// total turn is the sum of the per-frame values and depends on frame rate.
+						// Each flip animates from 0 to the target over 0.5 s, and every update
+						// rotates by the step since the previous value, so the whole flip turns
+						// by the target whatever the frame rate.
 						iTween.ValueTo(gameObject, iTween.Hash("from", 0,"to",-flipSpeed,"time",0.5F, "onupdate", "rotateUpToValue", "onupdatetarget", gameObject, "easetype", iTween.EaseType.linear));
                         break;
                     case 2:
@@ -356,19 +357,30 @@ public class CameraController : MonoBehaviour {
         }
     }
 	
+	private float mLastFlipValue;
+
 	private void rotateRightValue(float theValue)
 	{
-		mtransform.RotateAround(Vector3.zero, mtransform.right, theValue);
-		checkRotate(theValue);
+		float step = theValue - mLastFlipValue;
+		mLastFlipValue = theValue;
+		mtransform.RotateAround(Vector3.zero, mtransform.right, step);
+		checkRotate(step);
 	}
 
 	private void rotateUpToValue(float theValue)
 	{
         Debug.Log("theValue " + theValue);
-		mtransform.RotateAround(Vector3.zero, Vector3.up, theValue);
+		float step = theValue - mLastFlipValue;
+		mLastFlipValue = theValue;
+		mtransform.RotateAround(Vector3.zero, Vector3.up, step);
 	}
 
     private static void sendCurrentStateToJava() {
+        if (activity == null) {
+            AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            activity = up.GetStatic<AndroidJavaObject>("currentActivity");
+        }
+        activity.Call("onStateChanged", mState.ToString());
     }
 
     private void pinchOp() {

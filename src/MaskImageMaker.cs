@@ -16,6 +16,11 @@ public class MaskImageMaker : MonoBehaviour {
 
     int[,] textureMatrix;
 
+    void Start()
+    {
+        StartCoroutine(maskTextureAnim());
+    }
+
     IEnumerator maskTextureAnim()
     {
         maskTexture = new Texture2D(width,height);

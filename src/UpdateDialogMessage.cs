@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class UpdateDialogMessage : MonoBehaviour {
 	public GameObject mTitleObject;
 	public GameObject mMessageObject;
+	public UpdateManager mUpdateManager;
 	private Text mTitle;
 	private Text mMessage;
 
@@ -29,11 +30,12 @@ public class UpdateDialogMessage : MonoBehaviour {
 
 	public void onCancel()
 	{
-
+		gameObject.SetActive(false);
 	}
 
 	public void onCheckUpdate()
 	{
-
+		gameObject.SetActive(false);
+		mUpdateManager.CheckUpdate();
 	}
 }

@@ -10,7 +10,7 @@ public class UpdateManager : MonoBehaviour {
 
 	private GameObject mCurrentShowWindow;
 	private UpdateInfo mUpdateInfo;
-	private string UPDATE_URL = "http://upgrade.example/upgrade/getupgrade?";
+	public string UPDATE_URL = "http://upgrade.example/upgrade/getupgrade?";
 	private int clientid = 26;
 	private ProgressDialog mProgressDialog;
 	private string currDownFile = string.Empty;
