@@ -91,7 +91,8 @@ namespace DG.Tweening {
             DOTween.To(target, duration, () => p => {
                 int n = (int)(endValue.Length * p);
                 string chars = scrambleMode == ScrambleMode.None ? "" : scrambleChars;
-                target.text = endValue.Substring(0, n) + new string(Enumerable.Range(n, chars.Length == 0 ? 0 : endValue.Length - n).Select(i => chars[random.Next(chars.Length)]).ToArray());
+                int scrambled = chars.Length == 0 ? 0 : endValue.Length - n;
+                target.text = endValue.Substring(0, n) + new string(Enumerable.Range(0, scrambled).Select(i => chars[random.Next(chars.Length)]).ToArray());
             });
         // Sends the target's tweens to their end.
         public static int DOComplete(this Component target, bool withCallbacks) => DOTween.Complete(target);

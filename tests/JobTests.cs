@@ -179,7 +179,9 @@ public class JobTests {
     static string StartServer(string latest) {
         int port = FreePort();
         new Thread(() => UpdateServer.Serve(port, latest, typeof(UpdateServer).Assembly.Location)) { IsBackground = true }.Start();
-        Thread.Sleep(300);
+        for (int i = 0; i < 100; i++) {
+            try { new TcpClient("127.0.0.1", port).Dispose(); break; } catch (SocketException) { Thread.Sleep(50); }
+        }
         return "http://127.0.0.1:" + port + "/upgrade/getupgrade?";
     }
 
