@@ -12,6 +12,7 @@ public class StarDetailControl : MonoBehaviour {
     private Transform mCurrentStar;
     private bool isIntroShown;
     private float mLastSwipValue;
+    private bool isSwipAboutUp;
 
     public void setCurrentPosition(Camera camera, int position) {
         mCamera = camera;
@@ -33,16 +34,13 @@ public class StarDetailControl : MonoBehaviour {
         if (dir < 1 || dir > 4) return;
         mLastSwipValue = 0;
         float to = (dir == 1 || dir == 3) ? -swipAngle : swipAngle;
-        iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", to, "time", 0.5F, "onupdate", dir <= 2 ? "swipUp" : "swipRight", "onupdatetarget", gameObject, "easetype", iTween.EaseType.easeOutExpo));
+        isSwipAboutUp = dir <= 2;
+        iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", to, "time", 0.5F, "onupdate", "swipStar", "onupdatetarget", gameObject, "easetype", iTween.EaseType.easeOutExpo));
     }
 
-    private void swipUp(float theValue) {
-        rotateStar(mCamera.transform.up, theValue - mLastSwipValue);
-        mLastSwipValue = theValue;
-    }
-
-    private void swipRight(float theValue) {
-        rotateStar(mCamera.transform.right, theValue - mLastSwipValue);
+    // Turns by the step since the previous value, so a spin turns by its target.
+    private void swipStar(float theValue) {
+        rotateStar(isSwipAboutUp ? mCamera.transform.up : mCamera.transform.right, theValue - mLastSwipValue);
         mLastSwipValue = theValue;
     }
 
