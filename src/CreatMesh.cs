@@ -88,6 +88,9 @@ public class CreatMesh : MonoBehaviour {
 					vertIndex += 2;
 				}
 			}
+			if (generatedMesh != null) {
+				Destroy (generatedMesh);
+			}
 			generatedMesh = new Mesh ();
 			generatedMesh.vertices = vertices;
 			generatedMesh.triangles = indices;

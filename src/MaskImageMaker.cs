@@ -106,7 +106,7 @@ public class MaskImageMaker : MonoBehaviour {
                 //右边线
                 else
                 {
-                    for (int y = height; y > 0; y--)
+                    for (int y = height - 1; y >= 0; y--)
                     {
                         float yoff = height * 1f / width * (t - x) + height;
                         Color col;

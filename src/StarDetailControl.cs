@@ -48,9 +48,10 @@ public class StarDetailControl : MonoBehaviour {
         mCurrentStar.Rotate(axis * angle, Space.World);
     }
 
-    // Called every frame once the camera has arrived; the panel opens once a visit.
+    // Called every frame once the camera has arrived; the panel opens once a visit, as soon as the
+    // records are loaded.
     public void OnCameraAnimatorEnd() {
-        if (isIntroShown) return;
+        if (isIntroShown || UICtrl.Singleton.dataList.Count <= mCurrentPosition) return;
         isIntroShown = true;
         UICtrl.Singleton.enterIntro(UICtrl.Singleton.getData(mCurrentPosition).chineseName);
     }

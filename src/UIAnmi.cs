@@ -28,7 +28,8 @@ public class UIAnmi : MonoBehaviour {
 
     public void PlayAnim(){
         isPlaying = true;
-        StartCoroutine(UIAnimation());
+        StopCoroutine("UIAnimation");
+        StartCoroutine("UIAnimation");
     }
 
     //播放动画

@@ -201,6 +201,7 @@ public class UICtrl : MonoBehaviour {
         showHideToggle.gameObject.SetActive(true);
 
         StarDataItem sd = getData(starName);
+        if (sd == null) return;
 
         // This stops only the coroutine started by the name "doTextAnim", so the old intro stops
         // typing over the new one.
@@ -247,6 +248,8 @@ public class UICtrl : MonoBehaviour {
 
         // The typed text and the final text are the same string, so typing ends on the full intro.
         StartCoroutine("doTextAnim", new TextAnimParameter(introText, fullStr, fullStr, showTime));
+
+        preShowName = starName;
     }
 
     class TextAnimParameter{
@@ -298,7 +301,8 @@ public class UICtrl : MonoBehaviour {
     string preShowName = string.Empty;
     public void showMainLandDetail(string name)
     {
-        // Repeated calls with the same name are ignored. Only this method records preShowName.
+        // Repeated calls with the same name are ignored. preShowName is the name last shown here or
+        // by enterIntro.
         if (preShowName == name) return;
 
         // Completing the old name tweens first stops two DOText tweens from writing the same
@@ -309,6 +313,7 @@ public class UICtrl : MonoBehaviour {
         Debug.Log(name);
 
         StarDataItem sd = getData(name);
+        if (sd == null) return;
 
         StopCoroutine("doTextAnim");
         iconImage.sprite = Resources.Load<Sprite>("starIcon/" + name);

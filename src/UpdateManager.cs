@@ -109,6 +109,7 @@ public class UpdateManager : MonoBehaviour {
 		    using (WebClient client = new WebClient())
 		    {
 			client.DownloadProgressChanged+=new DownloadProgressChangedEventHandler(ProgressChanged);
+			client.DownloadFileCompleted+=new System.ComponentModel.AsyncCompletedEventHandler(DownloadCompleted);
 			Debug.Log("currDownFile="+currDownFile);
 			client.DownloadFileAsync(new System.Uri(mUpdateInfo.upgrade_url),currDownFile);
 		    }
@@ -120,17 +121,24 @@ public class UpdateManager : MonoBehaviour {
 			Loom.DispatchToMainThread (() => {
 					if(mProgressDialog !=null)
                     {
-						float progress = 100 * e.BytesReceived/e.TotalBytesToReceive;
+						float progress = e.ProgressPercentage;
 						mProgressDialog.updateMessage("正在下载"+progress+"%...");
-						if(progress == 100)
-						{
-							mProgressDialog.dismiss();
-							Util.installapk(currDownFile);
-						}
                     }
 			}, false, true);
 
     }
+
+	// Installs only once the whole file is written, whether or not its length was known.
+	private void DownloadCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+	{
+			Loom.DispatchToMainThread (() => {
+					if(mProgressDialog !=null && e.Error == null && !e.Cancelled)
+					{
+						mProgressDialog.dismiss();
+						Util.installapk(currDownFile);
+					}
+			}, false, true);
+	}
 
 	internal bool OnBackPress ()
 	{

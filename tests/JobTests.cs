@@ -102,13 +102,15 @@ public class JobTests {
 
     [Fact]
     public void DetailShowsTheModelTurnsItAndOpensThePanelOnArrival() {
-        Run("wait 2", "send Unity3DForAndroid setStarDetail 2", "send Unity3DForAndroid AndroidClick x");
+        // The camera arrives before the records have loaded; the panel opens once they have.
+        Run("send Unity3DForAndroid setStarDetail 2", "send Unity3DForAndroid AndroidClick x");
         Assert.True(Find("EarthModel").activeSelf);
         Assert.False(Find("VenusModel").activeSelf);
         Assert.False(Find("Solar").activeSelf);
         Assert.False(Find("ShowHideToggle").activeSelf);
         Run("wait 3");
         Assert.True(Find("ShowHideToggle").activeSelf);
+        Assert.DoesNotContain("Exception", log.ToString());
         Transform model = Find("EarthModel").transform;
         Run("send Unity3DForAndroid AndroidSlowFlip 30#0");
         Assert.Equal(10, Angle(model.rotation), 1);
@@ -143,12 +145,19 @@ public class JobTests {
 
     [Fact]
     public void MainLandDetailTypesANewNameOnceAndUnknownNamesFindNothing() {
-        Run("wait 2", "send InfoPanel showMainLandDetail 地球", "wait 5");
+        // Before the records load, and for a name with no record, the panel is left as it is.
+        Run("send InfoPanel showMainLandDetail 地球", "wait 2", "send InfoPanel showMainLandDetail 地球", "wait 5");
         Assert.Equal("地球", Text("StarName1"));
         Assert.Equal(UICtrl.Singleton.getData("地球").intro, Text("IntroText"));
-        Run("send InfoPanel showMainLandDetail 地球");
+        Run("send InfoPanel showMainLandDetail 地球", "send InfoPanel showMainLandDetail 月球", "send InfoPanel enterIntro 月球");
         Assert.Equal("地球", Text("StarName1"));
         Assert.Null(UICtrl.Singleton.getData("月球"));
+        Assert.DoesNotContain("Exception", log.ToString());
+        // A star shown by enterIntro in between: the first star can be shown again.
+        Run("send InfoPanel enterIntro 金星", "wait 3");
+        Assert.Equal("金星", Text("StarName1"));
+        Run("send InfoPanel showMainLandDetail 地球", "wait 1");
+        Assert.Equal("地球", Text("StarName1"));
     }
 
     [Fact]
@@ -185,18 +194,55 @@ public class JobTests {
         return "http://127.0.0.1:" + port + "/upgrade/getupgrade?";
     }
 
+    // Answers a check with a newer version whose package is sent without its length.
+    static string StartServerWithoutLength(string package) {
+        int port = FreePort();
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        new Thread(() => {
+            while (true) {
+                HttpListenerContext context = listener.GetContext();
+                byte[] body = context.Request.Url.AbsolutePath == "/package.apk" ? File.ReadAllBytes(package)
+                    : System.Text.Encoding.UTF8.GetBytes("{\"rtn\":0,\"new_version\":\"1.6.0.0\",\"upgrade_type\":1,\"upgrade_url\":\"http://127.0.0.1:"
+                        + port + "/package.apk\",\"show_type\":1,\"introduction\":\"\",\"filesize\":0}");
+                context.Response.SendChunked = true;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+        }) { IsBackground = true }.Start();
+        return "http://127.0.0.1:" + port + "/upgrade/getupgrade?";
+    }
+
     [Fact]
     public void UpdateCheckDownloadsANewerVersionAndInstallsIt() {
-        Find("About").GetComponent<UpdateManager>().UPDATE_URL = StartServer("1.6.0.0");
+        string package = typeof(UpdateServer).Assembly.Location;
+        string file = Application.persistentDataPath + "/com.pelbefen.phone.planet.apk";
+        string install = "currentActivity.installapk(" + file + ")";
+        UpdateManager updater = Find("About").GetComponent<UpdateManager>();
+        updater.UPDATE_URL = StartServer("1.6.0.0");
         Run("click CheckUpdate");
         RunUntil(() => Exists("UpdateWindow"));
         Assert.Contains("1.6.0.0", Text("UpdateMessage"));
         Run("click UpdateNow");
-        string file = Application.persistentDataPath + "/com.pelbefen.phone.planet.apk";
-        RunUntil(() => log.ToString().Contains("currentActivity.installapk(" + file + ")"));
-        Assert.Contains("正在下载100%...", log.ToString());
-        RunUntil(() => new FileInfo(file).Length == new FileInfo(typeof(UpdateServer).Assembly.Location).Length);
+        RunUntil(() => log.ToString().Contains(install));
+        Assert.Equal(new FileInfo(package).Length, new FileInfo(file).Length);
+        // Shown in steps; the last one may come after the install has closed the dialog.
+        Assert.Matches("正在下载[1-9][0-9]*%", log.ToString());
         Assert.False(Exists("ProgressDialog"));
+        Run("wait 0.5");
+        Assert.Equal(2, log.ToString().Split(install).Length);
+        // Without a length the package is installed once, when it is whole.
+        File.Delete(file);
+        updater.UPDATE_URL = StartServerWithoutLength(package);
+        Run("click CheckUpdate");
+        RunUntil(() => Exists("UpdateWindow"));
+        Run("click UpdateNow");
+        RunUntil(() => log.ToString().Split(install).Length == 3);
+        Assert.Equal(new FileInfo(package).Length, new FileInfo(file).Length);
+        Run("wait 0.5");
+        Assert.Equal(3, log.ToString().Split(install).Length);
+        Assert.DoesNotContain("正在下载-", log.ToString());
     }
 
     [Fact]
