@@ -185,32 +185,12 @@ public class JobTests {
     }
 
     // Starts the update server stand-in on this machine; returns the url the scene asks.
-    static string StartServer(string latest) {
+    static string StartServer(string latest, bool sendLength = true) {
         int port = FreePort();
-        new Thread(() => UpdateServer.Serve(port, latest, typeof(UpdateServer).Assembly.Location)) { IsBackground = true }.Start();
+        new Thread(() => UpdateServer.Serve(port, latest, typeof(UpdateServer).Assembly.Location, sendLength)) { IsBackground = true }.Start();
         for (int i = 0; i < 100; i++) {
             try { new TcpClient("127.0.0.1", port).Dispose(); break; } catch (SocketException) { Thread.Sleep(50); }
         }
-        return "http://127.0.0.1:" + port + "/upgrade/getupgrade?";
-    }
-
-    // Answers a check with a newer version whose package is sent without its length.
-    static string StartServerWithoutLength(string package) {
-        int port = FreePort();
-        HttpListener listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        new Thread(() => {
-            while (true) {
-                HttpListenerContext context = listener.GetContext();
-                byte[] body = context.Request.Url.AbsolutePath == "/package.apk" ? File.ReadAllBytes(package)
-                    : System.Text.Encoding.UTF8.GetBytes("{\"rtn\":0,\"new_version\":\"1.6.0.0\",\"upgrade_type\":1,\"upgrade_url\":\"http://127.0.0.1:"
-                        + port + "/package.apk\",\"show_type\":1,\"introduction\":\"\",\"filesize\":0}");
-                context.Response.SendChunked = true;
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }
-        }) { IsBackground = true }.Start();
         return "http://127.0.0.1:" + port + "/upgrade/getupgrade?";
     }
 
@@ -218,30 +198,30 @@ public class JobTests {
     public void UpdateCheckDownloadsANewerVersionAndInstallsIt() {
         string package = typeof(UpdateServer).Assembly.Location;
         string file = Application.persistentDataPath + "/com.pelbefen.phone.planet.apk";
-        string install = "currentActivity.installapk(" + file + ")";
+        Func<int> installs = () => log.ToString().Split("currentActivity.installapk(" + file + ")").Length - 1;
         UpdateManager updater = Find("About").GetComponent<UpdateManager>();
         updater.UPDATE_URL = StartServer("1.6.0.0");
         Run("click CheckUpdate");
         RunUntil(() => Exists("UpdateWindow"));
         Assert.Contains("1.6.0.0", Text("UpdateMessage"));
         Run("click UpdateNow");
-        RunUntil(() => log.ToString().Contains(install));
+        RunUntil(() => installs() == 1);
         Assert.Equal(new FileInfo(package).Length, new FileInfo(file).Length);
         // Shown in steps; the last one may come after the install has closed the dialog.
         Assert.Matches("正在下载[1-9][0-9]*%", log.ToString());
         Assert.False(Exists("ProgressDialog"));
         Run("wait 0.5");
-        Assert.Equal(2, log.ToString().Split(install).Length);
+        Assert.Equal(1, installs());
         // Without a length the package is installed once, when it is whole.
         File.Delete(file);
-        updater.UPDATE_URL = StartServerWithoutLength(package);
+        updater.UPDATE_URL = StartServer("1.6.0.0", sendLength: false);
         Run("click CheckUpdate");
         RunUntil(() => Exists("UpdateWindow"));
         Run("click UpdateNow");
-        RunUntil(() => log.ToString().Split(install).Length == 3);
+        RunUntil(() => installs() == 2);
         Assert.Equal(new FileInfo(package).Length, new FileInfo(file).Length);
         Run("wait 0.5");
-        Assert.Equal(3, log.ToString().Split(install).Length);
+        Assert.Equal(2, installs());
         Assert.DoesNotContain("正在下载-", log.ToString());
     }
 

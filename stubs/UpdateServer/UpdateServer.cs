@@ -1,7 +1,8 @@
 // Stand-in for the update server (not rebuilt), on 127.0.0.1:
 //   GET /upgrade/getupgrade?version=V&clientid=C&lang=L answers {"rtn":0,...} with the latest version
 //   when it is newer than V (compared number by number), else {"rtn":1};
-//   GET /package.apk serves the package file with its length.
+//   GET /package.apk serves the package file with its length (or, for Serve's sendLength false, chunked
+//   without it).
 // Usage: UpdateServer [PORT=8686] [LATEST_VERSION=1.6.0.0] [PACKAGE_FILE=this program's own file]
 using System;
 using System.IO;
@@ -27,7 +28,7 @@ public static class UpdateServer {
         return 0;
     }
 
-    public static void Serve(int port, string latest, string file) {
+    public static void Serve(int port, string latest, string file, bool sendLength = true) {
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -48,7 +49,8 @@ public static class UpdateServer {
                 context.Response.StatusCode = 404;
                 body = new byte[0];
             }
-            context.Response.ContentLength64 = body.Length;
+            if (sendLength || path != "/package.apk") context.Response.ContentLength64 = body.Length;
+            else context.Response.SendChunked = true;
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
         }
