@@ -26,8 +26,7 @@ public class AboutPosition : MonoBehaviour {
             scale *= 0.78f;
         }
 
-        Vector3 postion = SuperDStereoCamera.MainSuperdCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.96f, Screen.height * 0.95f, zeroParallax));
-        transform.position = postion;
+        transform.position = SuperDStereoCamera.MainSuperdCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.96f, Screen.height * 0.95f, zeroParallax));
 
 
         transform.localScale = new Vector3(scale, scale, scale);

@@ -83,15 +83,15 @@ public class CameraController : MonoBehaviour {
 
         // The CameraFocusOper scene object only supplies the selection-view pose and field of
         // view; it is read here and destroyed below, so it must exist when the scene starts.
-        GameObject temp = GameObject.Find("CameraFocusOper");
+        GameObject cameraFocusOper = GameObject.Find("CameraFocusOper");
 
-        mFocusOperCameraPosition = temp.transform.position;
-        mFocusOperRotation = temp.transform.rotation;
-        mFocusOperFiledView = temp.camera.fieldOfView;
+        mFocusOperCameraPosition = cameraFocusOper.transform.position;
+        mFocusOperRotation = cameraFocusOper.transform.rotation;
+        mFocusOperFiledView = cameraFocusOper.camera.fieldOfView;
 
         mStarDetailControl = starDetail.GetComponent<StarDetailControl>();
         starDetail.SetActive(false);
-        Destroy(temp);
+        Destroy(cameraFocusOper);
         int planetCount = Solar.transform.childCount;
         Debug.Log("mStartFiledView=" + mStartFiledView + ",mFocusOperFiledView=" + mFocusOperFiledView + ",planetCount=" + planetCount + "  " + (mtransform == null));
 

@@ -32,7 +32,7 @@ public class RoundLineCreate : MonoBehaviour {
         {
 
             // calculate my X and Z using my Radius
-            float ang = (float)i * Mathf.PI / 180;
+            float ang = i * Mathf.PI / 180;
             // Each point is i degrees around the anchor. With 369 points the last ones pass 360
             // degrees and land back on the start, which closes the ring.
             Vector3 pos = new Vector3(radius * Mathf.Cos(ang), 0f, radius * Mathf.Sin(ang));

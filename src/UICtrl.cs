@@ -243,7 +243,6 @@ public class UICtrl : MonoBehaviour {
         introText.text = string.Empty;
 
         string fullStr = sd.intro;
-        string sub = fullStr.Substring(0, fullStr.Length > 100? 100: fullStr.Length);
         showTime += 0.35f;
 
         // The typed text and the final text are the same string, so typing ends on the full intro.
@@ -337,7 +336,6 @@ public class UICtrl : MonoBehaviour {
         introText.text = string.Empty;
 
         string fullStr = sd.intro;
-        string sub = fullStr.Substring(0, fullStr.Length > 100 ? 100 : fullStr.Length);
         startAniTime += 0.35f;
 
         StartCoroutine("doTextAnim", new TextAnimParameter(introText, fullStr, fullStr, startAniTime));

@@ -121,8 +121,7 @@ public class UpdateManager : MonoBehaviour {
 			Loom.DispatchToMainThread (() => {
 					if(mProgressDialog !=null)
                     {
-						float progress = e.ProgressPercentage;
-						mProgressDialog.updateMessage("正在下载"+progress+"%...");
+						mProgressDialog.updateMessage("正在下载"+e.ProgressPercentage+"%...");
                     }
 			}, false, true);
 
