@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): the math types, with only the members the scripts
-// call, computed for real since the jobs' results are positions, angles and pixels.
+// call, computed for real since the scripts' results are positions, angles and pixels.
 using System;
 
 namespace UnityEngine {

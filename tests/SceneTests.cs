@@ -11,10 +11,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test builds the scene through the example's own code and drives it with console commands.
-public class JobTests {
+public class SceneTests {
     readonly StringWriter log = new StringWriter();
 
-    public JobTests() {
+    public SceneTests() {
         Time.deltaTime = 1 / 60f;
         Console.SetOut(TextWriter.Synchronized(log));
         Host.BuildScene();
